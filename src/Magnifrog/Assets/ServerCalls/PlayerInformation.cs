@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PlayerInfo
+{
+	public string username;
+	public string position;
+}
