@@ -47,6 +47,9 @@ public class ServerConnect : MonoBehaviour
 
     private Socket socket;
 
+    // address of the pond server
+    public string serverUrl = "http://pond-server.example";
+
     private List<OnlinePlayerInfo> spawnBuffer = new List<OnlinePlayerInfo>();
     private List<OnlinePlayerInfo> destroyBuffer = new List<OnlinePlayerInfo>();
     private List<OnlinePlayerInfo> positionUpdateBuffer = new List<OnlinePlayerInfo>();
@@ -114,7 +117,7 @@ public class ServerConnect : MonoBehaviour
     {
         if (socket == null)
             {
-            socket = IO.Socket("http://pond-server.example");
+            socket = IO.Socket(serverUrl);
 
             // Executed on a successful client connection
             socket.On(Socket.EVENT_CONNECT, () =>

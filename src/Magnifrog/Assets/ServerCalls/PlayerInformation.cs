@@ -1,8 +1,0 @@
-using System;
-
-[Serializable]
-public class PlayerInfo
-{
-	public string username;
-	public string position;
-}

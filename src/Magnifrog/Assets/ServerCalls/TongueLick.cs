@@ -1,7 +1,0 @@
-using System;
-
-[Serializable]
-public class TongueLick
-{
-	public string uid;
-}
