@@ -116,7 +116,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
-        internal int state; // 0 new, 1 awake, 2 started
+        internal int stage; // 0 new, 1 awake, 2 started
 
         public void StartCoroutine(IEnumerator routine)
         {
@@ -187,11 +187,10 @@ namespace UnityEngine
 
         private static List<T> Shown<T>() => scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
-        private static void Each(string method, params object[] args)
+        private static void Each(string method)
         {
             foreach (MonoBehaviour behaviour in Shown<MonoBehaviour>())
-                if (behaviour.state == 2 && behaviour.gameObject.activeInHierarchy && !destroyed.Contains(behaviour.gameObject))
-                    behaviour.Send(method, args);
+                if (behaviour.stage == 2 && behaviour.gameObject.activeInHierarchy) behaviour.Send(method);
         }
 
         public static void Frame(float deltaTime = 0.02f)
@@ -199,15 +198,15 @@ namespace UnityEngine
             Input.NextFrame();
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            foreach (MonoBehaviour behaviour in scene.SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.state == 0).ToList())
+            foreach (MonoBehaviour behaviour in scene.SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.stage == 0).ToList())
             {
-                behaviour.state = 1;
+                behaviour.stage = 1;
                 behaviour.Send("Awake");
             }
-            foreach (MonoBehaviour behaviour in Shown<MonoBehaviour>().Where(b => b.state == 1))
+            foreach (MonoBehaviour behaviour in Shown<MonoBehaviour>().Where(b => b.stage == 1))
                 if (behaviour.gameObject.activeInHierarchy)
                 {
-                    behaviour.state = 2;
+                    behaviour.stage = 2;
                     behaviour.Send("Start");
                 }
             for (; fixedTime + Time.fixedDeltaTime <= Time.time; fixedTime += Time.fixedDeltaTime)
@@ -225,7 +224,7 @@ namespace UnityEngine
                 if (scene.Contains(invoke.behaviour.gameObject)) invoke.behaviour.Send(invoke.method);
             }
             foreach (Camera camera in Shown<Camera>())
-                foreach (MonoBehaviour behaviour in camera.gameObject.components.OfType<MonoBehaviour>().Where(b => b.state == 2))
+                foreach (MonoBehaviour behaviour in camera.gameObject.components.OfType<MonoBehaviour>().Where(b => b.stage == 2))
                     behaviour.Send("OnRenderImage", new RenderTexture(camera.pixelWidth, camera.pixelHeight), null);
             DestroyPending();
             PrintMoved();
@@ -237,6 +236,7 @@ namespace UnityEngine
                 foreach (GameObject part in gameObject.Tree().Where(scene.Contains).ToList())
                 {
                     scene.Remove(part);
+                    seen.Remove(part);
                     part.transform.parent?.children.Remove(part.transform);
                     part.SendMessage("OnDestroy");
                     if (part == gameObject) Print("gone: " + part.path);

@@ -106,7 +106,7 @@ public class OnlineTests
             game.Until(() => message.text == "hello Ann");
             Assert.Equal(2, game.Screen.Split("sound: croak").Length - 1);
             Assert.Equal("Ben", Game.Part<TextMeshProUGUI>("ChatCanvas/Pointer/PointerName").text);
-            Assert.NotEqual(Vector3.forward * 0f, Game.Find("ChatCanvas/Pointer/PointerLayer").transform.rotation.eulerAngles);
+            Assert.NotEqual(new Vector3(), Game.Find("ChatCanvas/Pointer/PointerLayer").transform.rotation.eulerAngles);
             SpriteRenderer pointer = Game.Part<SpriteRenderer>("ChatCanvas/Pointer/PointerLayer");
             game.Frames(25);
             Assert.True(pointer.color.a >= 1f);
