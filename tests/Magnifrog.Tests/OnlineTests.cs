@@ -132,9 +132,7 @@ public class OnlineTests
                 again.Join("Dot");
                 again.Until(() => ben.Heard("new-player", "Dot"));
             }
-            Assert.True(SpinWait(() => ben.Heard("remove-online-player", "Dot")));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => ben.Heard("remove-online-player", "Dot"), 10000));
         }
     }
-
-    private static bool SpinWait(System.Func<bool> condition) => System.Threading.SpinWait.SpinUntil(condition, 10000);
 }
