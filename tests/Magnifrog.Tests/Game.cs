@@ -68,12 +68,13 @@ public class PondServer : IDisposable
     public readonly string url;
     private readonly Process process;
 
-    public PondServer()
+    public PondServer() : this(FreePort()) { }
+
+    public PondServer(int port)
     {
         string dir = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(dir, "stubs", "pond-server"))) dir = Path.GetDirectoryName(dir);
         ProcessStartInfo start = new ProcessStartInfo("node", "server.js") { WorkingDirectory = Path.Combine(dir, "stubs", "pond-server"), RedirectStandardOutput = true };
-        int port = FreePort();
         start.Environment["PORT"] = port.ToString();
         process = Process.Start(start);
         process.StandardOutput.ReadLine();

@@ -58,6 +58,24 @@ public class OnlineTests
     }
 
     [Fact]
+    public void AfterTheServerComesBackAJoiningFrogIsAddedOnce()
+    {
+        PondServer server = new PondServer();
+        using Game game = new Game(server.url);
+        game.Join("Ann");
+        game.Until(() => game.Screen.Contains("Received List"));
+        // the server goes down and comes back on its port: the game reconnects and joins again
+        server.Dispose();
+        using PondServer again = new PondServer(new System.Uri(server.url).Port);
+        game.Until(() => game.Screen.Split("Received List").Length == 3);
+        using OtherFrog cat = new OtherFrog(again.url, "Cat", "(5, 5)");
+        game.Until(() => FrogOf("Cat") != null);
+        cat.socket.Emit("player-message", "hi");
+        game.Until(() => Game.Part<TextMeshProUGUI>(FrogOf("Cat").name + "/Message").text == "hi");
+        Assert.DoesNotContain("Duplicate frog", game.Screen);
+    }
+
+    [Fact]
     public void SwimsAreSentAndOtherFrogsGlideTurnAndAnimate()
     {
         var (server, ben, game) = Pond();
@@ -67,11 +85,14 @@ public class OnlineTests
             game.Until(() => ben.Heard("broadcast-move", "\"Ann\""));
             Assert.Matches("\\(\\d+(\\.\\d+)?, 0\\)", ben.heard.Last(e => e.name == "broadcast-move").data);
 
-            ben.socket.Emit("update-player-position", "(-300, 200)");
+            // on a system whose decimal separator is a comma
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            ben.socket.Emit("update-player-position", "(-300.5, 200)");
             GameObject frog = FrogOf("Ben");
             game.Until(() => frog.GetComponent<Animator>().GetFloat("Speed") > 0f);
+            Assert.Equal(new Vector3(-300.5f, 200f, 0f), frog.GetComponent<OnlinePlayer>().position);
             Assert.Equal(90f, frog.transform.rotation.eulerAngles.z);
-            game.Until(() => frog.transform.position.x == -300f);
+            game.Until(() => frog.transform.position.x == -300.5f);
             Assert.Equal(200f, frog.transform.position.y);
         }
     }

@@ -3,6 +3,7 @@ using UnityEngine;
 using TMPro;
 using Quobject.SocketIoClientDotNet.Client;
 using System.Linq;
+using System.Globalization;
 
 [System.Serializable]
 public class OnlinePlayerInfo
@@ -60,6 +61,9 @@ public class ServerConnect : MonoBehaviour
 
     private List<TongueLick> tongueLickBuffer = new List<TongueLick>();
 
+    // the socket's handlers fill the buffers on the client's thread while Update empties them
+    private readonly object bufferLock = new object();
+
     private OnlinePlayerArray onlinePlayerArray = new OnlinePlayerArray();
     private OnlinePlayerInfo onlinePlayerInfo = new OnlinePlayerInfo();
 
@@ -97,7 +101,7 @@ public class ServerConnect : MonoBehaviour
         string xValue = commaSplit[0].Split('(')[1];
         string yValue = commaSplit[1].Split(')')[0];
 
-        return new Vector2(float.Parse(xValue), float.Parse(yValue));
+        return new Vector2(float.Parse(xValue, CultureInfo.InvariantCulture), float.Parse(yValue, CultureInfo.InvariantCulture));
     }
 
     void Start()
@@ -118,6 +122,7 @@ public class ServerConnect : MonoBehaviour
         if (socket == null)
             {
             socket = IO.Socket(serverUrl);
+            bool handlersRegistered = false;
 
             // Executed on a successful client connection
             socket.On(Socket.EVENT_CONNECT, () =>
@@ -133,6 +138,10 @@ public class ServerConnect : MonoBehaviour
                 // trigger the playerJoin event
                 socket.Emit("player-join", jsonData);
 
+                // the socket keeps its handlers when it reconnects, so they are registered once
+                if (handlersRegistered) return;
+                handlersRegistered = true;
+
                 // registering an event to be called when the server sends a list of all the online players
                 socket.On("player-list", (data) =>
                 {
@@ -145,10 +154,13 @@ public class ServerConnect : MonoBehaviour
                     onlinePlayerArray = JsonUtility.FromJson<OnlinePlayerArray>(data.ToString());
                     Debug.Log(onlinePlayerArray.list[0].username);
 
-                    for (int i = 0; i < onlinePlayerArray.list.Length; i++)
+                    lock (bufferLock)
                     {
-                        spawnBuffer.Add(onlinePlayerArray.list[i]);
-                        onlinePlayerList.Add(onlinePlayerArray.list[i]);
+                        for (int i = 0; i < onlinePlayerArray.list.Length; i++)
+                        {
+                            spawnBuffer.Add(onlinePlayerArray.list[i]);
+                            onlinePlayerList.Add(onlinePlayerArray.list[i]);
+                        }
                     }
                 });
 
@@ -161,8 +173,11 @@ public class ServerConnect : MonoBehaviour
                     onlinePlayerInfo = JsonUtility.FromJson<OnlinePlayerInfo>(data.ToString());
                     Debug.Log(onlinePlayerInfo.username);
 
-                    spawnBuffer.Add(onlinePlayerInfo);
-                    onlinePlayerList.Add(onlinePlayerInfo);
+                    lock (bufferLock)
+                    {
+                        spawnBuffer.Add(onlinePlayerInfo);
+                        onlinePlayerList.Add(onlinePlayerInfo);
+                    }
 
                     Debug.Log("A new player has joined the server!");
                 });
@@ -175,12 +190,15 @@ public class ServerConnect : MonoBehaviour
                     OnlinePlayerInfo playerData = new OnlinePlayerInfo();
                     playerData = JsonUtility.FromJson<OnlinePlayerInfo>(data.ToString());    // this will be the player's updated position
 
-                    for (int i = 0; i < onlinePlayerList.Count; i++)
+                    lock (bufferLock)
                     {
-                        if(onlinePlayerList[i].uid == playerData.uid)
+                        for (int i = 0; i < onlinePlayerList.Count; i++)
                         {
-                            onlinePlayerList[i].position = playerData.position; // update the private list
-                            positionUpdateBuffer.Add(onlinePlayerList[i]);  // this will be checked by the update function, so it can update it in the spawned game
+                            if(onlinePlayerList[i].uid == playerData.uid)
+                            {
+                                onlinePlayerList[i].position = playerData.position; // update the private list
+                                positionUpdateBuffer.Add(onlinePlayerList[i]);  // this will be checked by the update function, so it can update it in the spawned game
+                            }
                         }
                     }
                 });
@@ -192,7 +210,10 @@ public class ServerConnect : MonoBehaviour
                     PlayerChatMessage playerChatMessage = new PlayerChatMessage();
                     playerChatMessage = JsonUtility.FromJson<PlayerChatMessage>(message.ToString());
 
-                    chatMessageBuffer.Add(playerChatMessage);   // this will be checked by the update function, so it can display the message on the server
+                    lock (bufferLock)
+                    {
+                        chatMessageBuffer.Add(playerChatMessage);   // this will be checked by the update function, so it can display the message on the server
+                    }
                 });
 
 
@@ -204,7 +225,10 @@ public class ServerConnect : MonoBehaviour
                     TongueLick playerLick = new TongueLick();
                     playerLick = JsonUtility.FromJson<TongueLick>(data.ToString());
 
-                    tongueLickBuffer.Add(playerLick);   // this will be checked by the update function, so it can display the tongue lick on the server
+                    lock (bufferLock)
+                    {
+                        tongueLickBuffer.Add(playerLick);   // this will be checked by the update function, so it can display the tongue lick on the server
+                    }
                 });
 
 
@@ -215,12 +239,15 @@ public class ServerConnect : MonoBehaviour
                     onlinePlayerInfo = JsonUtility.FromJson<OnlinePlayerInfo>(data.ToString());
                     Debug.Log(onlinePlayerInfo.username + " has left the pond! :'(" );
 
-                    for (int i = 0; i < onlinePlayerList.Count; i++)
+                    lock (bufferLock)
                     {
-                        if (onlinePlayerList[i].uid == onlinePlayerInfo.uid)
+                        for (int i = 0; i < onlinePlayerList.Count; i++)
                         {
-                            onlinePlayerList.Remove(onlinePlayerList[i]); // remove from online player list
-                            destroyBuffer.Add(onlinePlayerInfo);    // this will be checked by the update function, so it can destroy the player with that corresponding uid
+                            if (onlinePlayerList[i].uid == onlinePlayerInfo.uid)
+                            {
+                                onlinePlayerList.Remove(onlinePlayerList[i]); // remove from online player list
+                                destroyBuffer.Add(onlinePlayerInfo);    // this will be checked by the update function, so it can destroy the player with that corresponding uid
+                            }
                         }
                     }
                 });
@@ -242,111 +269,114 @@ public class ServerConnect : MonoBehaviour
         PlayerScript = player.GetComponent<Player>();
         playerInfo.position = PlayerScript.getPosition().ToString();
 
-        if (spawnBuffer.Count > 0 & socket != null)
+        lock (bufferLock)
         {
-            // check to see if the player already exists before spawning
-            onlinePlayerCheck = GameObject.Find(spawnBuffer[0].uid);
-            Debug.Log(onlinePlayerCheck);
-
-            // if the object is null, the player hasn't been added yet
-            if (onlinePlayerCheck == null)
+            if (spawnBuffer.Count > 0 & socket != null)
             {
-                spawnedObject = Instantiate(onlinePlayerPrefab);  // spawn the new player
-                Vector2 spawnLocation = StringToVector2(spawnBuffer[0].position);
+                // check to see if the player already exists before spawning
+                onlinePlayerCheck = GameObject.Find(spawnBuffer[0].uid);
+                Debug.Log(onlinePlayerCheck);
 
-                spawnedObject.name = spawnBuffer[0].uid;    // so I can find the object later in my switchboard system
-                OnlinePlayerScript = spawnedObject.GetComponent<OnlinePlayer>();    // turns the gameobject into a script
-                OnlinePlayerScript.username = spawnBuffer[0].username;
-                OnlinePlayerScript.uid = spawnBuffer[0].uid;
-                OnlinePlayerScript.position = spawnLocation;
+                // if the object is null, the player hasn't been added yet
+                if (onlinePlayerCheck == null)
+                {
+                    spawnedObject = Instantiate(onlinePlayerPrefab);  // spawn the new player
+                    Vector2 spawnLocation = StringToVector2(spawnBuffer[0].position);
 
-                gameUIScript.AddPlayerToUIList(spawnBuffer[0].username);    // add this player to the online players list on the menu UI
+                    spawnedObject.name = spawnBuffer[0].uid;    // so I can find the object later in my switchboard system
+                    OnlinePlayerScript = spawnedObject.GetComponent<OnlinePlayer>();    // turns the gameobject into a script
+                    OnlinePlayerScript.username = spawnBuffer[0].username;
+                    OnlinePlayerScript.uid = spawnBuffer[0].uid;
+                    OnlinePlayerScript.position = spawnLocation;
 
-                // remove from buffer after spawning it
-                spawnBuffer.RemoveAt(0);
+                    gameUIScript.AddPlayerToUIList(spawnBuffer[0].username);    // add this player to the online players list on the menu UI
+
+                    // remove from buffer after spawning it
+                    spawnBuffer.RemoveAt(0);
+                }
+                // otherwise, remove it form the buffer (this stops the server from breaking when duplicates are received)
+                else
+                {
+                    Debug.Log("Duplicate frog tried to spawn, removing from buffer");
+                    spawnBuffer.RemoveAt(0);
+                }
             }
-            // otherwise, remove it form the buffer (this stops the server from breaking when duplicates are received)
-            else
+
+            while (positionUpdateBuffer.Count > 0 & socket != null)    // this checks to see if the update buffer has anything in it, if it does, we need to update the player position
             {
-                Debug.Log("Duplicate frog tried to spawn, removing from buffer");
-                spawnBuffer.RemoveAt(0);
+                Vector2 updateLocation = StringToVector2(positionUpdateBuffer[0].position);
+
+                onlinePlayer = GameObject.Find(positionUpdateBuffer[0].uid);
+                if (onlinePlayer == null)
+                {
+                    positionUpdateBuffer.RemoveAt(0);
+                }
+                else
+                {
+                    OnlinePlayerScript = onlinePlayer.GetComponent<OnlinePlayer>();
+                    OnlinePlayerScript.position = updateLocation;
+
+                    positionUpdateBuffer.RemoveAt(0);
+                }
             }
-        }
 
-        if (positionUpdateBuffer.Count > 0 & socket != null)    // this checks to see if the update buffer has anything in it, if it does, we need to update the player position
-        {
-            Vector2 updateLocation = StringToVector2(positionUpdateBuffer[0].position);
-
-            onlinePlayer = GameObject.Find(positionUpdateBuffer[0].uid);
-            if (onlinePlayer == null)
+            if (tongueLickBuffer.Count > 0 & socket != null)    // check to see if any tongue licks are in the queue
             {
-                positionUpdateBuffer.RemoveAt(0);
-            }
-            else
-            {
-                OnlinePlayerScript = onlinePlayer.GetComponent<OnlinePlayer>();
-                OnlinePlayerScript.position = updateLocation;
-
-                positionUpdateBuffer.RemoveAt(0);
-            }
-        }
-
-        if (tongueLickBuffer.Count > 0 & socket != null)    // check to see if any tongue licks are in the queue
-        {
-            // find the object and check that it exists
-            onlinePlayer = GameObject.Find(tongueLickBuffer[0].uid);
-            if (onlinePlayer == null)
-            {
-                tongueLickBuffer.RemoveAt(0);
-            }
+                // find the object and check that it exists
+                onlinePlayer = GameObject.Find(tongueLickBuffer[0].uid);
+                if (onlinePlayer == null)
+                {
+                    tongueLickBuffer.RemoveAt(0);
+                }
             
-            else
-            {
-                // grab the corresponding OnlinePlayer script
-                OnlinePlayerScript = onlinePlayer.GetComponent<OnlinePlayer>();
-                OnlinePlayerScript.triggerTongue();
+                else
+                {
+                    // grab the corresponding OnlinePlayer script
+                    OnlinePlayerScript = onlinePlayer.GetComponent<OnlinePlayer>();
+                    OnlinePlayerScript.triggerTongue();
 
-                // remove it from the buffer
-                tongueLickBuffer.RemoveAt(0);
-            }
-        }
-
-        if (destroyBuffer.Count > 0 & socket != null)    // check to see if any players are waiting to be removed
-        {
-            // find the object and destroy it
-            onlinePlayerToRemove = GameObject.Find(destroyBuffer[0].uid);
-            gameUIScript.RemovePlayerFromUIList(destroyBuffer[0].username);
-
-            Destroy(onlinePlayerToRemove);
-
-            // remove it from the buffer
-            destroyBuffer.RemoveAt(0);
-        }
-
-        if (chatMessageBuffer.Count > 0 & socket != null)   // if the chat buffer contains a message, update the target object
-        {
-            // find the object on the server that the chat message belongs to
-            onlinePlayer = GameObject.Find(chatMessageBuffer[0].uid);
-
-            // if the player has left, remove the message from the chatMessageBuffer
-            if (onlinePlayer == null)
-            {
-                chatMessageBuffer.RemoveAt(0);
+                    // remove it from the buffer
+                    tongueLickBuffer.RemoveAt(0);
+                }
             }
 
-            else
+            if (destroyBuffer.Count > 0 & socket != null)    // check to see if any players are waiting to be removed
             {
-                // get the script
-                OnlinePlayerScript = onlinePlayer.GetComponent<OnlinePlayer>();
+                // find the object and destroy it
+                onlinePlayerToRemove = GameObject.Find(destroyBuffer[0].uid);
+                gameUIScript.RemovePlayerFromUIList(destroyBuffer[0].username);
 
-                OnlinePlayerScript.chatMessage = chatMessageBuffer[0].message;
-                OnlinePlayerScript.showNewMessage();
+                Destroy(onlinePlayerToRemove);
 
-                // point the user to the origins of this message
-                Vector2 messagePosition = StringToVector2(chatMessageBuffer[0].position);
-                MessagePointer.pointToPlayer(messagePosition, chatMessageBuffer[0].username);
                 // remove it from the buffer
-                chatMessageBuffer.RemoveAt(0);
+                destroyBuffer.RemoveAt(0);
+            }
+
+            if (chatMessageBuffer.Count > 0 & socket != null)   // if the chat buffer contains a message, update the target object
+            {
+                // find the object on the server that the chat message belongs to
+                onlinePlayer = GameObject.Find(chatMessageBuffer[0].uid);
+
+                // if the player has left, remove the message from the chatMessageBuffer
+                if (onlinePlayer == null)
+                {
+                    chatMessageBuffer.RemoveAt(0);
+                }
+
+                else
+                {
+                    // get the script
+                    OnlinePlayerScript = onlinePlayer.GetComponent<OnlinePlayer>();
+
+                    OnlinePlayerScript.chatMessage = chatMessageBuffer[0].message;
+                    OnlinePlayerScript.showNewMessage();
+
+                    // point the user to the origins of this message
+                    Vector2 messagePosition = StringToVector2(chatMessageBuffer[0].position);
+                    MessagePointer.pointToPlayer(messagePosition, chatMessageBuffer[0].username);
+                    // remove it from the buffer
+                    chatMessageBuffer.RemoveAt(0);
+                }
             }
         }
 
