@@ -50,6 +50,8 @@ namespace UnityEngine
     {
         private Vector3 angles;
 
+        public static Quaternion identity => Euler(0f, 0f, 0f);
+
         public Vector3 eulerAngles => angles;
 
         public static Quaternion Euler(float x, float y, float z) => new Quaternion { angles = new Vector3(Wrap(x), Wrap(y), Wrap(z)) };

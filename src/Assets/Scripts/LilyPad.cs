@@ -11,7 +11,7 @@ public class LilyPad : MonoBehaviour
 
     void Update(){
         if(triggerRipple){
-            Instantiate(rippleObject,transform.position, Quaternion.Euler(0f,0f,0f));
+            Instantiate(rippleObject,transform.position, Quaternion.identity);
             triggerRipple = false;
         }
     }

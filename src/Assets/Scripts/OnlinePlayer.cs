@@ -61,7 +61,7 @@ public class OnlinePlayer : MonoBehaviour
                 idleRippleCounter--;
             }
             else{
-                Instantiate(rippleObject,transform.position, Quaternion.Euler(0f,0f,0f));
+                Instantiate(rippleObject,transform.position, Quaternion.identity);
                 idleRippleCounter = 120;
             }
         } else {
@@ -69,7 +69,7 @@ public class OnlinePlayer : MonoBehaviour
                 runningRippleCounter--;
             }
             else{
-                Instantiate(rippleObject,transform.position, Quaternion.Euler(0f,0f,0f));
+                Instantiate(rippleObject,transform.position, Quaternion.identity);
                 runningRippleCounter = 40;
             }
             

@@ -109,7 +109,7 @@ public class Player : MonoBehaviour
                 idleRippleCounter--;
             }
             else{
-                Instantiate(rippleObject,transform.position, Quaternion.Euler(0f,0f,0f));
+                Instantiate(rippleObject,transform.position, Quaternion.identity);
                 idleRippleCounter = 120;
             }
         } else {
@@ -117,7 +117,7 @@ public class Player : MonoBehaviour
                 runningRippleCounter--;
             }
             else{
-                Instantiate(rippleObject,transform.position, Quaternion.Euler(0f,0f,0f));
+                Instantiate(rippleObject,transform.position, Quaternion.identity);
                 runningRippleCounter = 40;
             }
         }
