@@ -187,8 +187,7 @@ public class ServerConnect : MonoBehaviour
                 {
                     connectionIssue = 0;
 
-                    OnlinePlayerInfo playerData = new OnlinePlayerInfo();
-                    playerData = JsonUtility.FromJson<OnlinePlayerInfo>(data.ToString());    // this will be the player's updated position
+                    OnlinePlayerInfo playerData = JsonUtility.FromJson<OnlinePlayerInfo>(data.ToString());    // this will be the player's updated position
 
                     lock (bufferLock)
                     {
@@ -207,8 +206,7 @@ public class ServerConnect : MonoBehaviour
                 socket.On("new-chat-message", (message) =>
                 {
                     connectionIssue = 0;
-                    PlayerChatMessage playerChatMessage = new PlayerChatMessage();
-                    playerChatMessage = JsonUtility.FromJson<PlayerChatMessage>(message.ToString());
+                    PlayerChatMessage playerChatMessage = JsonUtility.FromJson<PlayerChatMessage>(message.ToString());
 
                     lock (bufferLock)
                     {
@@ -222,8 +220,7 @@ public class ServerConnect : MonoBehaviour
                 {
                     Debug.Log("received broadcast");
 
-                    TongueLick playerLick = new TongueLick();
-                    playerLick = JsonUtility.FromJson<TongueLick>(data.ToString());
+                    TongueLick playerLick = JsonUtility.FromJson<TongueLick>(data.ToString());
 
                     lock (bufferLock)
                     {
@@ -404,7 +401,7 @@ public class ServerConnect : MonoBehaviour
         if (socket != null)
         {
             // emit the player's updated position so it can be broadcast
-            socket.Emit("update-player-position", ((playerInfo.position).ToString()));
+            socket.Emit("update-player-position", playerInfo.position);
         }
     }
 
